@@ -216,9 +216,9 @@ namespace SfxproSetup
 
     static void Row(Graphics g, Font f, Brush label, Brush value, int x, int y, string a, string b) {
       g.DrawString(a, f, label, x, y);
-      var fmt = new StringFormat(); fmt.Alignment = StringAlignment.Far;
-      // The value is right-aligned inside a 420-wide row starting at the label.
-      g.DrawString(b, f, value, new RectangleF(x, y, 420, 26), fmt);
+      using (var fmt = new StringFormat()) { fmt.Alignment = StringAlignment.Far;
+        // The value is right-aligned inside a 420-wide row starting at the label.
+        g.DrawString(b, f, value, new RectangleF(x, y, 420, 26), fmt); }
     }
 
     // วาดหน้าตามสถานะที่ระบุ แล้วบันทึกเป็นไฟล์ PNG
