@@ -46,7 +46,7 @@ namespace SfxproSetup
       Controls.Add(main); Controls.Add(remove);
 
       premiere = Installer.PremiereRunning();
-      Refresh0();
+      RefreshState();
       // Waits for Shown so the confirmation boxes have a visible owner.
       if (opt.Uninstall) Shown += (s, e) => OnRemove();
       // Premiere เปิด/ปิด เปลี่ยนตอนเปิดหน้าค้างไว้ — ติ๊ก 2 วิแล้ว repaint ถ้าเปลี่ยน
@@ -58,7 +58,7 @@ namespace SfxproSetup
       premiereTimer.Start();
     }
 
-    void Refresh0() {
+    void RefreshState() {
       var iv = inst.InstalledVersion; var pv = inst.PackagedVersion;
       // Any installed version other than the packaged one, "dev" included, gives "update".
       state = iv == null ? "fresh" : (iv == pv ? "same" : "update");
