@@ -20,7 +20,7 @@ namespace SfxproSetup
     /// <summary>
     /// Scales a 96-dpi length to device pixels, rounded. With S = 1.5, Px(46) gives 69.
     /// </summary>
-    int Px(int v) { return (int)Math.Round((double)(v * S)); }
+    int Px(int v) { return (int)Math.Round(v * S); }
     Rectangle Sc(int x, int y, int w, int h) { return new Rectangle(Px(x), Px(y), Px(w), Px(h)); }
 
     public SetupForm(Installer inst, Options opt) {
@@ -128,8 +128,8 @@ namespace SfxproSetup
       using (var path = new GraphicsPath()) {
         path.AddEllipse(-120, -170, 520, 320);
         using (var pg = new PathGradientBrush(path)) {
-          pg.CenterColor = Color.FromArgb(70, Color.FromArgb(229, 38, 47));
-          pg.SurroundColors = new[] { Color.FromArgb(0, Color.FromArgb(229, 38, 47)) };
+          pg.CenterColor = Color.FromArgb(70, Theme.Red);
+          pg.SurroundColors = new[] { Color.FromArgb(0, Theme.Red) };
           g.FillPath(pg, path);
         }
       }
